@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using MySql.Data.MySqlClient;
-using WpfApp;
 
 namespace TimeRec
 {
