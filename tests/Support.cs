@@ -104,11 +104,11 @@ namespace Tests
         }
 
         /// <summary>
-        /// Adds a punch at the given time for the employee with that sn.
+        /// Adds a punch at the given time for the employee with that sn, recorded at that time.
         /// </summary>
         protected static void Punch(int user, string time, int type)
         {
-            Scalar("INSERT INTO t_dakoku (dakoku, user, type, del_flag, create_date, update_date) VALUES (@p0, @p1, @p2, 0, NOW(), NOW())", time, user, type);
+            Scalar("INSERT INTO t_dakoku (dakoku, user, type, del_flag, create_date, update_date) VALUES (@p0, @p1, @p2, 0, @p0, @p0)", time, user, type);
         }
     }
 }

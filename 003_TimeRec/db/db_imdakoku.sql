@@ -1,6 +1,7 @@
 -- TimeRec's database: load as the MariaDB administrator, e.g. `mysql < db_imdakoku.sql`.
 -- It drops and creates db_imdakoku, so loading it again starts from the rows below.
 DROP DATABASE IF EXISTS db_imdakoku;
+SET NAMES utf8mb4;
 CREATE DATABASE db_imdakoku CHARACTER SET utf8mb4;
 
 CREATE USER IF NOT EXISTS 'dakoku'@'localhost' IDENTIFIED BY '<password>';
@@ -51,9 +52,9 @@ CREATE TABLE t_dakokuedit_bk (
   delete_date DATETIME
 );
 
--- 利用者
+-- 利用者（sn は文字列で読まれるので、登録順の連番を文字で持つ）
 CREATE TABLE t_user (
-  sn INT AUTO_INCREMENT PRIMARY KEY,
+  sn VARCHAR(10) NOT NULL PRIMARY KEY,
   code VARCHAR(255) NOT NULL,
   name VARCHAR(255) NOT NULL,
   mail VARCHAR(255),
@@ -64,6 +65,9 @@ CREATE TABLE t_user (
   create_date DATETIME,
   update_date DATETIME
 );
+
+CREATE TRIGGER t_user_sn BEFORE INSERT ON t_user FOR EACH ROW
+  SET NEW.sn = LPAD((SELECT IFNULL(MAX(CAST(sn AS UNSIGNED)), 0) + 1 FROM t_user), 10, '0');
 
 -- 管理者
 CREATE TABLE t_admin (

@@ -569,7 +569,7 @@ namespace TimeRec
                     cmd.CommandText = "INSERT INTO t_dakoku_bk(dakoku, USER, TYPE, attr, del_flag, create_date, update_date) ";
                     cmd.CommandText += "SELECT dakoku, USER, TYPE, attr, del_flag, create_date, update_date FROM t_dakoku ";
                     cmd.CommandText += "WHERE dakoku >= DATE_FORMAT(dakoku, @stDate) " +
-                        "AND dakoku <= LAST_DAY(@enDate)";
+                        "AND dakoku < LAST_DAY(@enDate) + INTERVAL 1 DAY";
                     cmd.ExecuteNonQuery();
                     cmd.CommandText = "UPDATE t_dakoku_bk SET delete_date = NOW() WHERE delete_date IS NULL";
                     cmd.ExecuteNonQuery();
@@ -578,19 +578,19 @@ namespace TimeRec
                     cmd.CommandText = "INSERT INTO t_dakokuedit_bk(dakoku, USER, TYPE, before_val, after_val, create_date) ";
                     cmd.CommandText += "SELECT dakoku, USER, TYPE, before_val, after_val, create_date FROM t_dakoku_edit ";
                     cmd.CommandText += "WHERE dakoku >= DATE_FORMAT(dakoku, @stDate) " +
-                        "AND dakoku <= LAST_DAY(@enDate)";
+                        "AND dakoku < LAST_DAY(@enDate) + INTERVAL 1 DAY";
                     cmd.ExecuteNonQuery();
                     cmd.CommandText = "UPDATE t_dakokuedit_bk SET delete_date = NOW() WHERE delete_date IS NULL";
                     cmd.ExecuteNonQuery();
 
                     //打刻削除
                     cmd.CommandText = "DELETE FROM t_dakoku WHERE dakoku >= DATE_FORMAT(dakoku, @stDate) " +
-                        "AND dakoku <= LAST_DAY(@enDate)";
+                        "AND dakoku < LAST_DAY(@enDate) + INTERVAL 1 DAY";
                     cmd.ExecuteNonQuery();
 
                     //打刻編集削除
                     cmd.CommandText = "DELETE FROM t_dakoku_edit WHERE dakoku >= DATE_FORMAT(dakoku, @stDate) " +
-                        "AND dakoku <= LAST_DAY(@enDate)";
+                        "AND dakoku < LAST_DAY(@enDate) + INTERVAL 1 DAY";
                     cmd.ExecuteNonQuery();
 
 
@@ -2723,8 +2723,8 @@ namespace TimeRec
                 }
 
                 string monthStart = year + "-" + string.Format("{0:00}", int.Parse(month)) + "-01";
-                sqlQuery += "And D.dakoku >= DATE_FORMAT(D.dakoku, @monthStart) AND D.dakoku <= LAST_DAY(@monthStart) ORDER BY D.create_date ASC";
-                sqlQueryEd += "And D.dakoku >= DATE_FORMAT(D.dakoku, @monthStart) AND D.dakoku <= LAST_DAY(@monthStart) ORDER BY D.create_date ASC";
+                sqlQuery += "And D.dakoku >= DATE_FORMAT(D.dakoku, @monthStart) AND D.dakoku < LAST_DAY(@monthStart) + INTERVAL 1 DAY ORDER BY D.create_date ASC";
+                sqlQueryEd += "And D.dakoku >= DATE_FORMAT(D.dakoku, @monthStart) AND D.dakoku < LAST_DAY(@monthStart) + INTERVAL 1 DAY ORDER BY D.create_date ASC";
 
                 MySqlCommand cmd = new MySqlCommand(sqlQuery, conn);
                 cmd.Parameters.AddWithValue("@empid", empid);
@@ -2884,7 +2884,7 @@ namespace TimeRec
                         wksList.CreateDate = rd.GetDateTime(3).ToString();
                         wksList.User = rd.GetString(1);
                         if (simebi != 31
-                            && rd.GetDateTime(0) <= new DateTime(int.Parse(year), int.Parse(month), simebi))
+                            && rd.GetDateTime(0).Date <= new DateTime(int.Parse(year), int.Parse(month), simebi))
                         {
                             wksList.Date = rd.GetDateTime(0).ToString("yyyy/MM/dd");
                             wksList.Dakoku = rd.GetDateTime(0).ToString("HH:mm");
@@ -2919,7 +2919,7 @@ namespace TimeRec
                         wksList.CreateDate = rd.GetDateTime(5).ToString();
                         wksList.User = rd.GetString(1);
                         if (simebi != 31
-                            && rd.GetDateTime(0) <= new DateTime(int.Parse(year), int.Parse(month), simebi))
+                            && rd.GetDateTime(0).Date <= new DateTime(int.Parse(year), int.Parse(month), simebi))
                         {
                             wksList.Date = rd.GetDateTime(0).ToString("yyyy/MM/dd");
                         }
@@ -3279,6 +3279,7 @@ namespace TimeRec
         {
             try
             {
+                userId = null;
                 DbConnect();
                 MySqlCommand cmd = new MySqlCommand("SELECT sn, code, name FROM t_user WHERE iccard = @card and Not del_f = 1", conn);
                 cmd.Parameters.AddWithValue("@card", cardId);
