@@ -1738,6 +1738,9 @@ namespace TimeRec
 
                 DbDisConnect();
 
+                // 利用者の集計設定（無ければ null）
+                AggSetList aggSet = SelAggAllSetting(EmployeeOneSelect(usercode, user).AggGrp);
+
                 int num = 0;
                 int cnt = 1;
                 bool frstFlg = true;
@@ -2123,6 +2126,7 @@ namespace TimeRec
                             creDate2 = DateTime.MinValue;
                         }
                     }
+                    SetAggTimes(dgList, aggSet);
                     list.Add(dgList);
                     frstFlg = true;
                     wksDate = wksDate.AddDays(1);
@@ -2143,6 +2147,128 @@ namespace TimeRec
                 }
             }
             return list;
+        }
+
+        //********************
+        //集計時間を設定から算出（出社・退社のそろった日だけ）
+        //********************
+        private static void SetAggTimes(DgAgg row, AggSetList set)
+        {
+            int? syussya = ToMinutes(row.SyussyaTime);
+            int? taisya = ToMinutes(row.TaisyaTime);
+            if (set == null || syussya == null || taisya == null)
+            {
+                return;
+            }
+
+            // 退社が出社より前なら日付をまたいでいる
+            int st = syussya.Value;
+            int ed = taisya.Value < st ? taisya.Value + 1440 : taisya.Value;
+            int step;
+            if (int.TryParse(set.StepTime, out step) && step > 0)
+            {
+                st = (st + step - 1) / step * step; // 切り上げ
+                ed = ed / step * step;              // 切り捨て
+            }
+            row.SyussyaStepTime = string.Format("{0:00}:{1:00}", st / 60 % 24, st % 60);
+            row.TaisyaStepTime = string.Format("{0:00}:{1:00}", ed / 60 % 24, ed % 60);
+
+            int gaisyutu = 0;
+            string[,] outs = { { row.Gaisyutu1Time, row.Modori1Time }, { row.Gaisyutu2Time, row.Modori2Time }, { row.Gaisyutu3Time, row.Modori3Time } };
+            for (int n = 0; n < 3; n++)
+            {
+                int? go = ToMinutes(outs[n, 0]);
+                int? back = ToMinutes(outs[n, 1]);
+                if (go != null && back != null)
+                {
+                    gaisyutu += (back.Value - go.Value + 1440) % 1440;
+                }
+            }
+
+            var breaks = new List<List<int[]>> { Spans(set.LunchSt, set.LunchEd), Spans(set.EveSt, set.EveEd), Spans(set.MidSt, set.MidEd),
+                Spans(set.Any1St, set.Any1Ed), Spans(set.Any2St, set.Any2Ed), Spans(set.Any3St, set.Any3Ed) };
+            int kyukei = breaks.Sum(br => Overlap(st, ed, br));
+            int kinmu = Math.Max(0, ed - st - kyukei - gaisyutu);
+
+            row.GaisyutuSumTime = ToHourMinute(gaisyutu);
+            row.KyukeiTime = ToHourMinute(kyukei);
+            row.KinmuTime = ToHourMinute(kinmu);
+
+            if (row.DakokuWkd != null && set.WorkDay != null && set.WorkDay.Contains(row.DakokuWkd))
+            {
+                int? workSt = ToMinutes(set.WorkHourSt);
+                int? workEd = ToMinutes(set.WorkHourEd);
+                if (workSt != null)
+                {
+                    row.TikokuTime = ToHourMinute(st - workSt.Value);
+                }
+                if (workEd != null)
+                {
+                    int end = workSt != null && workEd.Value < workSt.Value ? workEd.Value + 1440 : workEd.Value;
+                    row.SotaiTime = ToHourMinute(end - ed);
+                }
+                row.ZangyoTime = ToHourMinute(Worked(st, ed, Spans(set.EveWorkSt, set.EveWorkEd), breaks));
+                row.SinZanTime = ToHourMinute(Worked(st, ed, Spans(set.MidWorkSt, set.MidWorkEd), breaks));
+            }
+            else
+            {
+                row.KyusyutuTime = row.KinmuTime;
+            }
+        }
+
+        // 時間帯の中で働いた分（休憩は除く）
+        private static int Worked(int st, int ed, List<int[]> window, List<List<int[]>> breaks)
+        {
+            int worked = 0;
+            foreach (int[] w in window)
+            {
+                int from = Math.Max(st, w[0]);
+                int to = Math.Min(ed, w[1]);
+                if (from < to)
+                {
+                    worked += to - from - breaks.Sum(br => Overlap(from, to, br));
+                }
+            }
+            return worked;
+        }
+
+        // 時間帯を前日・当日・翌日の区間（分）に。終わりが始まりより前なら日付をまたぐ。空なら区間なし
+        private static List<int[]> Spans(string from, string to)
+        {
+            var spans = new List<int[]>();
+            int? st = ToMinutes(from);
+            int? ed = ToMinutes(to);
+            if (st != null && ed != null)
+            {
+                for (int day = -1440; day <= 1440; day += 1440)
+                {
+                    spans.Add(new[] { st.Value + day, (ed.Value < st.Value ? ed.Value + 1440 : ed.Value) + day });
+                }
+            }
+            return spans;
+        }
+
+        // st～ed と区間の重なる分
+        private static int Overlap(int st, int ed, List<int[]> spans)
+        {
+            return spans.Sum(sp => Math.Max(0, Math.Min(ed, sp[1]) - Math.Max(st, sp[0])));
+        }
+
+        // "HH:mm" を分に（空・※は null）
+        private static int? ToMinutes(string time)
+        {
+            DateTime t;
+            if (DateTime.TryParseExact(time, "H:mm", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out t))
+            {
+                return (int)t.TimeOfDay.TotalMinutes;
+            }
+            return null;
+        }
+
+        // 分を "H:mm" に（0 以下は空）
+        private static string ToHourMinute(int minutes)
+        {
+            return minutes > 0 ? string.Format("{0}:{1:00}", minutes / 60, minutes % 60) : null;
         }
 
         //********************
