@@ -52,7 +52,7 @@ CREATE TABLE t_dakokuedit_bk (
   delete_date DATETIME
 );
 
--- 利用者（sn は文字列で読まれるので、登録順の連番を文字で持つ）
+-- 利用者（sn は GetString で読まれるので、登録順の連番をゼロ埋めの文字で持ち、並び順も保つ）
 CREATE TABLE t_user (
   sn VARCHAR(10) NOT NULL PRIMARY KEY,
   code VARCHAR(255) NOT NULL,
