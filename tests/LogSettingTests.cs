@@ -65,12 +65,17 @@ namespace Tests
             set = db.SelAggAllSetting("標準");
             Assert.Equal(new[] { "12:00", "23:00" }, new[] { set.LunchSt, set.AnyWorkEd });
 
+            // Deleting group 1 leaves group 11 as it is.
+            for (int n = 3; n <= 11; n++)
+            {
+                db.InsertAggSetting("g" + n, "name", "'g" + n + "'");
+            }
             db.EmployeeInsert("E001", "山田太郎", "", "CARD1", 1, "pw");
-            db.EmployeeInsert("E002", "佐藤花子", "", "CARD2", 2, "pw");
+            db.EmployeeInsert("E002", "佐藤花子", "", "CARD2", 11, "pw");
             db.DeleteAggSetting("標準");
             Assert.Null(db.SelAggAllSetting("標準"));
-            Assert.Equal(new[] { "2 夜勤" }, db.SelAggGrList().Select(g => g.GroupNum + " " + g.GroupName));
-            Assert.Equal(new[] { 0, 2 }, new[] { db.EmployeeOneSelect("E001", "山田太郎").AggNum, db.EmployeeOneSelect("E002", "佐藤花子").AggNum });
+            Assert.Equal("2 夜勤", db.SelAggGrList().Select(g => g.GroupNum + " " + g.GroupName).First());
+            Assert.Equal(new[] { 0, 11 }, new[] { db.EmployeeOneSelect("E001", "山田太郎").AggNum, db.EmployeeOneSelect("E002", "佐藤花子").AggNum });
         }
 
         [Fact]

@@ -3378,7 +3378,7 @@ namespace TimeRec
                 DbDisConnect();
                 DbConnect();
 
-                cmd = new MySqlCommand("UPDATE t_user AS U, t_aggsetting AS A SET U.agg_group = REPLACE(U.agg_group, A.sn, '0') WHERE A.name = @name and A.del_f = '1'", conn);
+                cmd = new MySqlCommand("UPDATE t_user AS U, t_aggsetting AS A SET U.agg_group = 0 WHERE U.agg_group = A.sn AND A.name = @name and A.del_f = '1'", conn);
                 cmd.Parameters.AddWithValue("@name", name);
                 cmd.ExecuteNonQuery();
                 cmd.Dispose();
