@@ -44,6 +44,12 @@ namespace ICReaderLib
                 ret = 2;
                 return ret;
             }
+            // その他のスマートカードエラー
+            catch (PCSC.Exceptions.PCSCException)
+            {
+                ret = 3;
+                return ret;
+            }
             return ret;
         }
 

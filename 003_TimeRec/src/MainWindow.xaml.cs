@@ -20,6 +20,7 @@ namespace TimeRec
         public const String ERR_MESSAGE2 = "スマートカードリソースマネージャが稼働していません。\r\n正しくドライバがインストールされているか確認してください。";
         public const String ERR_MESSAGE3 = "このカードは登録されていません。";
         public const String ERR_MESSAGE4 = "データベースエラーです。\r\n打刻は登録されませんでした。";
+        public const String ERR_MESSAGE5 = "スマートカードエラーです。\r\nＩＣカードリーダが正しく接続されているか確認してください。";
 
         public const String INFO_MESSAGE1 = "打刻の種類を選び、カードをかざしてください。";
         public const String INFO_TITLE = "打刻しました";
@@ -69,6 +70,11 @@ namespace TimeRec
             else if (result == 2)
             {
                 ShowMessage(ERR_MESSAGE2, Colors.Red);
+                return;
+            }
+            else if (result == 3)
+            {
+                ShowMessage(ERR_MESSAGE5, Colors.Red);
                 return;
             }
             reader = readers[0];
