@@ -156,12 +156,9 @@ namespace ReaderTEST
                 }
                 else if (err == 1)
                 {
-                    // Status 1 means no reader was found. Polling stops and the screen returns to
-                    // its initial state with only the detect button visible.
-                    timer.Stop();
-                    shokika();
-
-                    LabelMessage.Content = ERR_MESSAGE1;
+                    // Status 1 means the card answered with no ID. Polling goes on, so another
+                    // card can be held to the reader.
+                    LabelMessage.Content = ERR_MESSAGE4;
                     LabelMessage.Foreground = m_red;
                 }
                 else if (err == 2)
@@ -210,7 +207,7 @@ namespace ReaderTEST
             LabelMessage.Content = "";
 
             // ReaderList fills this collection. Its status codes are 0 for success, 1 for no
-            // reader, 2 for a status that ends the method silently, and 3 for a smart card error.
+            // reader, 2 when the smart card service is not running, and 3 for a smart card error.
             StringCollection readers = new StringCollection();
             result = iclib.ReaderList(ref readers);
 
@@ -227,6 +224,8 @@ namespace ReaderTEST
             }
             else if (result == 2)
             {
+                LabelMessage.Content = ERR_MESSAGE2;
+                LabelMessage.Foreground = m_red;
                 return;
             }
             else if (result == 3)
