@@ -74,6 +74,8 @@ namespace Tests
 
             db.EmployeeDelete("E001", "山田太郎");
             Assert.Equal(new[] { "E002" }, db.EmployeeSelect().Select(e => e.EmpCode));
+            db.SelId("CARD3");
+            Assert.NotNull(db.userId);
             db.SelId("CARD1");
             Assert.Null(db.userId);
         }

@@ -34,10 +34,15 @@ namespace Tests
             Punch(1, "2026-10-21 09:00:00", DBControler.C_SYUSSYA);
             Punch(1, "2026-11-20 18:00:00", DBControler.C_TAISYA);
             Punch(1, "2026-11-21 09:00:00", DBControler.C_SYUSSYA);
+            Punch(1, "2026-12-01 09:00:00", DBControler.C_SYUSSYA);
             db.EditTimeInsert("admin", "CARD1", "2026-11-20 18:00:00", DBControler.C_TAISYA, "18:00", "18:30");
 
             var log = db.SearchSimebiLog("2026", "11", "E001", 20);
             Assert.Equal(new[] { "2026/10/21 09:00", "2026/11/20 18:00", "2026/11/20 -" }, log.Select(l => l.Date + " " + l.Dakoku));
+
+            // Closing at the month's end: the whole month, and no later.
+            log = db.SearchSimebiLog("2026", "11", "E001", 31);
+            Assert.Equal(new[] { "2026/11/20 18:00", "2026/11/21 09:00", "2026/11/20 -" }, log.Select(l => l.Date + " " + l.Dakoku));
         }
 
         [Fact]
@@ -90,6 +95,10 @@ namespace Tests
         {
             Assert.Equal(0, db.CreateTable());
             Assert.Equal(0, Count("SELECT COUNT(*) FROM information_schema.tables WHERE table_schema = 'db_imdakoku'"));
+
+            // Without the database there is nothing to connect to, so nothing is created.
+            Assert.Equal(0, Repo.Run("mysql", "-e \"DROP DATABASE db_imdakoku\"", out _));
+            Assert.Equal(1, db.CreateTable());
         }
     }
 }

@@ -54,6 +54,24 @@ namespace Tests
         }
 
         [Fact]
+        public void SearchMonthTo30thClosesOnTheMonthsLastDayWhenShorter()
+        {
+            Punch(1, "2026-10-31 09:00:00", DBControler.C_SYUSSYA);
+            Punch(1, "2026-12-01 09:01:00", DBControler.C_SYUSSYA);
+            Punch(1, "2026-12-30 09:02:00", DBControler.C_SYUSSYA);
+
+            var nov = db.SearchMonth("CARD1", "2026", "11", 30);
+            Assert.Equal(new[] { "2026/10/31(土)", "2026/11/30(月)" }, new[] { nov[0].DakokuDate, nov[nov.Count - 1].DakokuDate });
+            Assert.Equal("09:00", nov[0].SyussyaTime);
+            var dec = db.SearchMonth("CARD1", "2026", "12", 30);
+            Assert.Equal(new[] { "2026/12/01(火)", "2026/12/30(水)" }, new[] { dec[0].DakokuDate, dec[dec.Count - 1].DakokuDate });
+            Assert.Equal(new[] { "09:01", "09:02" }, new[] { dec[0].SyussyaTime, dec[29].SyussyaTime });
+            var feb = db.SearchAggMonth("CARD1", "2026", "02", 28);
+            Assert.Equal(new[] { "2026/01/29(木)", "2026/02/28(土)" }, new[] { feb[0].DakokuDate, feb[feb.Count - 1].DakokuDate });
+            Assert.Empty(db.SelectDupList("CARD1", "2026", "11", 30, "2026/11/30(月)"));
+        }
+
+        [Fact]
         public void TwoDifferentSyussyaOnOneDayShowMarkAndDupList()
         {
             Punch(1, "2026-11-05 09:00:00", DBControler.C_SYUSSYA);

@@ -22,6 +22,7 @@ namespace Tests
         [Fact]
         public void DkkCheckSetsTheUserAndGivesTheDaysLatestPunch()
         {
+            db.status = (int)DBControler.Status.DBNon; // left by an earlier failed call
             Assert.Equal(0, db.DkkCheck("CARD1"));
             Assert.Equal((int)DBControler.Status.SelSuc, db.status);
             Assert.Equal("山田太郎", db.user);

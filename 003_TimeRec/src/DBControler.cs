@@ -141,6 +141,7 @@ namespace TimeRec
                     return res = (int)Status.DBNon;
                 }
                 cmd.Dispose();
+                DbDisConnect();
                 return num;
             }
 
@@ -521,6 +522,7 @@ namespace TimeRec
                 {
                     //ロールバック
                     trans.Rollback();
+                    DbDisConnect();
                     if (e.Message.Contains("Connection must be valid and open."))
                     {
                         status = (int)Status.DBNon;
@@ -607,6 +609,7 @@ namespace TimeRec
                 {
                     //ロールバック
                     trans.Rollback();
+                    DbDisConnect();
                     if (e.Message.Contains("Connection must be valid and open."))
                     {
                         status = (int)Status.DBNon;
@@ -657,8 +660,8 @@ namespace TimeRec
             // 20日締めの場合
             if (simebi != 31)
             {
-                wksDate = new DateTime(int.Parse(year), int.Parse(month), d);
-                wksDate = wksDate.AddMonths(-1);
+                wksDate = new DateTime(int.Parse(year), int.Parse(month), 1).AddMonths(-1);
+                wksDate = wksDate.AddDays(Math.Min(d - 1, DateTime.DaysInMonth(wksDate.Year, wksDate.Month)));
             }
             // 31日締め（月末締め）の場合
             else
@@ -704,9 +707,9 @@ namespace TimeRec
                 }
                 else
                 {
-                    loop = DateTime.DaysInMonth(wksDate.Year, wksDate.Month);
-                    fromDate = wksDate.Year + " - " + string.Format("{0:00}", wksDate.Month) + "-" + string.Format("{0:00}", d);
-                    toDate = year + "-" + month + "-" + string.Format("{0:00}", simebi);
+                    loop = (new DateTime(int.Parse(year), int.Parse(month), Math.Min(simebi, daysInMonth)) - wksDate).Days + 1;
+                    fromDate = wksDate.Year + "-" + string.Format("{0:00}", wksDate.Month) + "-" + string.Format("{0:00}", wksDate.Day);
+                    toDate = year + "-" + month + "-" + string.Format("{0:00}", Math.Min(simebi, daysInMonth));
                     sqlQuery += "@from AND @to + INTERVAL " + loop + " DAY ";
                     sqlQueryEd += "@from AND @to + INTERVAL " + loop + " DAY ";
                 }
@@ -1197,8 +1200,8 @@ namespace TimeRec
             // 20日締めの場合
             if (simebi != 31)
             {
-                wksDate = new DateTime(int.Parse(year), int.Parse(month), d);
-                wksDate = wksDate.AddMonths(-1);
+                wksDate = new DateTime(int.Parse(year), int.Parse(month), 1).AddMonths(-1);
+                wksDate = wksDate.AddDays(Math.Min(d - 1, DateTime.DaysInMonth(wksDate.Year, wksDate.Month)));
             }
             // 31日締め（月末締め）の場合
             else
@@ -1240,9 +1243,9 @@ namespace TimeRec
                 }
                 else
                 {
-                    loop = DateTime.DaysInMonth(wksDate.Year, wksDate.Month);
-                    fromDate = wksDate.Year + " - " + string.Format("{0:00}", wksDate.Month) + "-" + string.Format("{0:00}", d);
-                    toDate = year + "-" + month + "-" + string.Format("{0:00}", simebi);
+                    loop = (new DateTime(int.Parse(year), int.Parse(month), Math.Min(simebi, daysInMonth)) - wksDate).Days + 1;
+                    fromDate = wksDate.Year + "-" + string.Format("{0:00}", wksDate.Month) + "-" + string.Format("{0:00}", wksDate.Day);
+                    toDate = year + "-" + month + "-" + string.Format("{0:00}", Math.Min(simebi, daysInMonth));
                     sqlQuery += "@from AND @to + INTERVAL " + loop + " DAY ";
                 }
 
@@ -1628,8 +1631,8 @@ namespace TimeRec
             // 20日締めの場合
             if (simebi != 31)
             {
-                wksDate = new DateTime(int.Parse(year), int.Parse(month), d);
-                wksDate = wksDate.AddMonths(-1);
+                wksDate = new DateTime(int.Parse(year), int.Parse(month), 1).AddMonths(-1);
+                wksDate = wksDate.AddDays(Math.Min(d - 1, DateTime.DaysInMonth(wksDate.Year, wksDate.Month)));
             }
             // 31日締め（月末締め）の場合
             else
@@ -1674,9 +1677,9 @@ namespace TimeRec
                 }
                 else
                 {
-                    loop = DateTime.DaysInMonth(wksDate.Year, wksDate.Month);
-                    fromDate = wksDate.Year + " - " + string.Format("{0:00}", wksDate.Month) + "-" + string.Format("{0:00}", d);
-                    toDate = year + "-" + month + "-" + string.Format("{0:00}", simebi);
+                    loop = (new DateTime(int.Parse(year), int.Parse(month), Math.Min(simebi, daysInMonth)) - wksDate).Days + 1;
+                    fromDate = wksDate.Year + "-" + string.Format("{0:00}", wksDate.Month) + "-" + string.Format("{0:00}", wksDate.Day);
+                    toDate = year + "-" + month + "-" + string.Format("{0:00}", Math.Min(simebi, daysInMonth));
                     sqlQuery += "@from AND @to + INTERVAL " + loop + " DAY ";
                     sqlQueryEd += "@from AND @to + INTERVAL " + loop + " DAY ";
                 }
@@ -2500,7 +2503,7 @@ namespace TimeRec
                 }
                 else
                 {
-                    status = (int)Status.UpSuc;
+                    status = (int)Status.Other;
                 }
             }
             return list;
@@ -2939,8 +2942,8 @@ namespace TimeRec
                 // 20日締めの場合
                 if (simebi != 31)
                 {
-                    wksDate = new DateTime(int.Parse(year), int.Parse(month), d);
-                    wksDate = wksDate.AddMonths(-1);
+                    wksDate = new DateTime(int.Parse(year), int.Parse(month), 1).AddMonths(-1);
+                    wksDate = wksDate.AddDays(Math.Min(d - 1, DateTime.DaysInMonth(wksDate.Year, wksDate.Month)));
                 }
                 // 31日締め（月末締め）の場合
                 else
@@ -2988,9 +2991,9 @@ namespace TimeRec
                 }
                 else
                 {
-                    loop = DateTime.DaysInMonth(wksDate.Year, wksDate.Month);
-                    fromDate = wksDate.Year + "-" + string.Format("{0:00}", wksDate.Month) + "-" + string.Format("{0:00}", d);
-                    toDate = year + "-" + month + "-" + string.Format("{0:00}", simebi);
+                    loop = (new DateTime(int.Parse(year), int.Parse(month), Math.Min(simebi, daysInMonth)) - wksDate).Days + 1;
+                    fromDate = wksDate.Year + "-" + string.Format("{0:00}", wksDate.Month) + "-" + string.Format("{0:00}", wksDate.Day);
+                    toDate = year + "-" + month + "-" + string.Format("{0:00}", Math.Min(simebi, daysInMonth));
                     sqlQuery += "@from AND @to + INTERVAL " + loop + " DAY ";
                     sqlQueryEd += "@from AND @to + INTERVAL " + loop + " DAY ";
                 }
@@ -3009,8 +3012,7 @@ namespace TimeRec
                     {
                         wksList.CreateDate = rd.GetDateTime(3).ToString();
                         wksList.User = rd.GetString(1);
-                        if (simebi != 31
-                            && rd.GetDateTime(0).Date <= new DateTime(int.Parse(year), int.Parse(month), simebi))
+                        if (rd.GetDateTime(0).Date <= new DateTime(int.Parse(year), int.Parse(month), Math.Min(simebi, daysInMonth)))
                         {
                             wksList.Date = rd.GetDateTime(0).ToString("yyyy/MM/dd");
                             wksList.Dakoku = rd.GetDateTime(0).ToString("HH:mm");
@@ -3044,8 +3046,7 @@ namespace TimeRec
                     {
                         wksList.CreateDate = rd.GetDateTime(5).ToString();
                         wksList.User = rd.GetString(1);
-                        if (simebi != 31
-                            && rd.GetDateTime(0).Date <= new DateTime(int.Parse(year), int.Parse(month), simebi))
+                        if (rd.GetDateTime(0).Date <= new DateTime(int.Parse(year), int.Parse(month), Math.Min(simebi, daysInMonth)))
                         {
                             wksList.Date = rd.GetDateTime(0).ToString("yyyy/MM/dd");
                         }
@@ -3121,8 +3122,10 @@ namespace TimeRec
                 {
                     status = (int)Status.DBError;
                 }
-
-                status = (int)Status.SelSuc;
+                else
+                {
+                    status = (int)Status.SelSuc;
+                }
                 return list;
             }
 
@@ -3426,6 +3429,7 @@ namespace TimeRec
                 rd.Dispose();
                 cmd.Dispose();
                 DbDisConnect();
+                status = (int)Status.SelSuc;
             }
 
             catch (Exception e)
@@ -3558,6 +3562,7 @@ namespace TimeRec
                     Console.WriteLine(e.Message);
                     //ロールバック
                     trans.Rollback();
+                    DbDisConnect();
                     status = (int)Status.DBError;
                     return 1;
                 }
@@ -3572,7 +3577,7 @@ namespace TimeRec
                 {
                     status = (int)Status.DBError;
                 }
-                return 0;
+                return 1;
             }
         }
 

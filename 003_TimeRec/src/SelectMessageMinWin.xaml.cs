@@ -65,7 +65,8 @@ namespace TimeRec {
                     {
                         // The resource name must match the embedded manifest name exactly. If it
                         // does not, the stream is null and the Bitmap constructor throws.
-                        var bmp = new Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream("TimeRec.Resource.Delete-48x48.png"));
+                        var stream = Assembly.GetExecutingAssembly().GetManifestResourceStream("TimeRec.Resource.Delete-48x48.png");
+                        var bmp = new Bitmap(stream);
                         IntPtr hBitmap3 = bmp.GetHbitmap();
                         ImageIcon.Source = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(
                             hBitmap3, IntPtr.Zero, Int32Rect.Empty,
@@ -74,26 +75,34 @@ namespace TimeRec {
                         // here, after the BitmapSource has been built from it, or every time this
                         // box opens, one GDI handle is left behind.
                         DeleteObject(hBitmap3);
+                        bmp.Dispose();
+                        stream.Dispose();
                     }
                     break;
                 case 2:
                     {
-                        var bmp = new Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream("TimeRec.Resource.Information-48x48.png"));
+                        var stream = Assembly.GetExecutingAssembly().GetManifestResourceStream("TimeRec.Resource.Information-48x48.png");
+                        var bmp = new Bitmap(stream);
                         IntPtr hBitmap3 = bmp.GetHbitmap();
                         ImageIcon.Source = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(
                             hBitmap3, IntPtr.Zero, Int32Rect.Empty,
                             System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
                         DeleteObject(hBitmap3);
+                        bmp.Dispose();
+                        stream.Dispose();
                     }
                     break;
                 case TYPE_WARNING:
                     {
-                        var bmp = new Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream("TimeRec.Resource.Warning-48x48.png"));
+                        var stream = Assembly.GetExecutingAssembly().GetManifestResourceStream("TimeRec.Resource.Warning-48x48.png");
+                        var bmp = new Bitmap(stream);
                         IntPtr hBitmap3 = bmp.GetHbitmap();
                         ImageIcon.Source = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(
                             hBitmap3, IntPtr.Zero, Int32Rect.Empty,
                             System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
                         DeleteObject(hBitmap3);
+                        bmp.Dispose();
+                        stream.Dispose();
                     }
                     break;
             }

@@ -95,7 +95,8 @@ namespace TimeRec
                 case TYPE_ERROR:
                     // The resource name must match the embedded resource exactly, including its
                     // namespace and folder prefix.
-                    System.Drawing.Bitmap bmp = new System.Drawing.Bitmap(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("TimeRec.Resource.Delete-48x48.png"));
+                    System.IO.Stream stream1 = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("TimeRec.Resource.Delete-48x48.png");
+                    System.Drawing.Bitmap bmp = new System.Drawing.Bitmap(stream1);
                     IntPtr hBitmap1 = bmp.GetHbitmap();
 
                     ImageIcon.Source = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(
@@ -106,10 +107,13 @@ namespace TimeRec
                     // GetHbitmap hands the caller a new GDI bitmap handle; it is released here
                     // after use so each error dialog does not leak one.
                     DeleteObject(hBitmap1);
+                    bmp.Dispose();
+                    stream1.Dispose();
 
                     break;
                 case TYPE_INFO:
-                    System.Drawing.Bitmap bmp2 = new System.Drawing.Bitmap(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("TimeRec.Resource.Information-48x48.png"));
+                    System.IO.Stream stream2 = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("TimeRec.Resource.Information-48x48.png");
+                    System.Drawing.Bitmap bmp2 = new System.Drawing.Bitmap(stream2);
                     IntPtr hBitmap2 = bmp2.GetHbitmap();
 
                     ImageIcon.Source = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(
@@ -118,10 +122,13 @@ namespace TimeRec
                         Int32Rect.Empty,
                         System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
                     DeleteObject(hBitmap2);
+                    bmp2.Dispose();
+                    stream2.Dispose();
 
                     break;
                 case TYPE_WARNING:
-                    System.Drawing.Bitmap bmp3 = new System.Drawing.Bitmap(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("TimeRec.Resource.Warning-48x48.png"));
+                    System.IO.Stream stream3 = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("TimeRec.Resource.Warning-48x48.png");
+                    System.Drawing.Bitmap bmp3 = new System.Drawing.Bitmap(stream3);
                     IntPtr hBitmap3 = bmp3.GetHbitmap();
 
                     ImageIcon.Source = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(
@@ -130,6 +137,8 @@ namespace TimeRec
                         Int32Rect.Empty,
                         System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
                     DeleteObject(hBitmap3);
+                    bmp3.Dispose();
+                    stream3.Dispose();
 
                     break;
             }
